@@ -1,0 +1,26 @@
+using UnityEngine;
+
+namespace ProGrids
+{
+	public enum Axis
+	{
+		None,
+		X = 1,
+		Y = 2,
+		Z = 4,
+		NegX = 8,
+		NegY = 22,
+		NegZ = 50
+	}
+
+	public enum SnapUnit
+	{
+		Meter,
+		Centimeter,
+		Millimeter,
+		Inch,
+		Foot,
+		Yard,
+		Parsec
+	}
+}
