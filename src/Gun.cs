@@ -288,6 +288,7 @@ public class Gun : MonoBehaviour {
         if (Physics.Raycast(Camera.main.transform.position, Camera.main.transform.forward, out hit, 40f, layer)) {
 			targPos = hit.point;
 			vo = CalculateVelocty(hit.point, aimOffset.position, flightTime);
+			Visualize(vo, targPos);
 		} else {
 			// With nothing within 40 units, the throw falls back to a fixed speed along the
 			// camera's forward direction.
