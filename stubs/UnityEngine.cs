@@ -239,7 +239,6 @@ namespace UnityEngine {
 		public GameObject gameObject;
 		public Transform transform { get { return gameObject.transform; } }
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
 		public T GetComponent<T>() {
 			return gameObject.GetComponent<T>();
@@ -368,7 +367,6 @@ namespace UnityEngine {
 	public static class Time {
 		public static float deltaTime;
 		internal static double now;
-		public static float time { get { return (float)now; } }
 	}
 
 	/// <summary>

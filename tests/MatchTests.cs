@@ -141,12 +141,19 @@ public class MatchTests : GameTest {
 	[Fact]
 	public void AHitHighOnTheBotIsAHeadshotAndAMissHitsTheWorld() {
 		Engine.Run(1f);
+		Press("Fire1");
+		Text body = Go("Particle_Damage(Clone)").GetComponent<Text>();
 		Input.SetAxis("Mouse Y", 1.6f);
 		Engine.Step();
-		Input.SetAxis("Mouse Y", -20f);
+		Input.SetAxis("Mouse Y", 0f);
+		Engine.Run(0.2f);
 		Press("Fire1");
-		Assert.Equal(20f, Go("Bot 0").GetComponent<EnemyAI>().health);
+		Assert.Equal(10f, Go("Bot 0").GetComponent<EnemyAI>().health);
+		Assert.Equal("10", body.text);
+		// The pool hands out another number while the first still shows.
+		Engine.Run(0.8f);
 		Assert.Equal("HEADSHOT!", Go("Particle_Damage(Clone)").GetComponent<Text>().text);
+		Input.SetAxis("Mouse Y", -20f);
 		Engine.Run(0.3f);
 		Press("Fire1");
 		Assert.NotNull(Go("Prtcl_Bullethit(Clone)"));
