@@ -100,9 +100,10 @@ static class Program {
 		Console.WriteLine("A rival joined as " + rivalCopy.tag + "; it falls off the map");
 		rivalCopy.GetComponent<PhotonView>().RPC("RpcKill", RpcTarget.AllViaServer);
 		Console.WriteLine("XP gained: " + SavesManager.gotXp);
-		while (Engine.sceneName == Scenes.Online) {
-			Engine.Run(20f, 0.1f);
-			Console.WriteLine("Timer " + (GameObject.Find("Text Timer")?.GetComponent<Text>().text ?? "over"));
+		for (int frame = 1; !AsteroidsGameManager.gameEnd; frame++) {
+			Engine.Step(0.1f);
+			if (frame % 200 == 0) Console.WriteLine("Timer " + Show("Text Timer"));
 		}
+		Console.WriteLine("Timer " + Show("Text Timer") + ": the match is over");
 	}
 }
