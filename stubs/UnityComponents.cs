@@ -84,14 +84,15 @@ namespace UnityEngine {
 			hit = new RaycastHit { distance = maxDistance };
 			direction = direction.normalized;
 			foreach (Collider c in Colliders(layerMask, true)) {
+				Vector3 min = c.min, max = c.max;
 				float near = 0f, far = hit.distance;
 				int axis = -1;
 				for (int i = 0; i < 3; i++) {
 					if (MathF.Abs(direction[i]) < 1e-7f) {
-						if (origin[i] < c.min[i] || origin[i] > c.max[i]) far = -1f;
+						if (origin[i] < min[i] || origin[i] > max[i]) far = -1f;
 						continue;
 					}
-					float t1 = (c.min[i] - origin[i]) / direction[i], t2 = (c.max[i] - origin[i]) / direction[i];
+					float t1 = (min[i] - origin[i]) / direction[i], t2 = (max[i] - origin[i]) / direction[i];
 					if (MathF.Min(t1, t2) > near) {
 						near = MathF.Min(t1, t2);
 						axis = i;
