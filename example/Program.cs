@@ -97,8 +97,8 @@ static class Program {
 		Player rival = new Player();
 		GameObject rivalCopy = Scenes.RemoteCopy("Player SOLDIER", rival, 9001, new Vector3(0f, 0f, 8f));
 		Engine.Run(1f);
-		Console.WriteLine("A rival joined as " + rivalCopy.tag + "; it falls off the map");
-		rivalCopy.GetComponent<PhotonView>().RPC("RpcKill", RpcTarget.AllViaServer);
+		Console.WriteLine("A rival joined as " + rivalCopy.tag + "; its client reports that we killed it");
+		rivalCopy.GetComponent<PhotonView>().RPC("RpcKill", RpcTarget.AllViaServer, PhotonNetwork.LocalPlayer);
 		Console.WriteLine("XP gained: " + SavesManager.gotXp);
 		for (int frame = 1; !AsteroidsGameManager.gameEnd; frame++) {
 			Engine.Step(0.1f);

@@ -264,14 +264,14 @@ public class Gun : MonoBehaviour {
 		yield return new WaitForSeconds(realoadTimer);
 		isReloading = false;
 		playerControl.isReloading = false;
-		// The clip is refilled from the reserve. For example, a reserve of 10 with clipSize 6
-		// leaves clip 6 and reserve 4, while a reserve of 4 leaves clip 4 and reserve 0.
-		if (playerControl.slotsAmmo[ammoSlot] >= clipSize) {
-			playerControl.slotsAmmo[ammoSlot] -= clipSize;
+		// The clip is topped up from the reserve. For example, clip 2 of clipSize 6 with a reserve
+		// of 10 leaves clip 6 and reserve 6, while a reserve of 3 leaves clip 5 and reserve 0.
+		if (playerControl.slotsAmmo[ammoSlot] >= clipSize - clipAmmo) {
+			playerControl.slotsAmmo[ammoSlot] -= clipSize - clipAmmo;
 			clipAmmo = clipSize;
 			ammo = playerControl.slotsAmmo[ammoSlot];
 		} else {
-			clipAmmo = playerControl.slotsAmmo[ammoSlot];
+			clipAmmo += playerControl.slotsAmmo[ammoSlot];
 			playerControl.slotsAmmo[ammoSlot] = 0;
 			ammo = playerControl.slotsAmmo[ammoSlot];
 		}

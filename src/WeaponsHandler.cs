@@ -116,6 +116,7 @@ public class WeaponsHandler : MonoBehaviour
                 if(photonView.IsMine)
                 {
                     health = 0;
+                    Owner = null;
                 }
             }
             else
@@ -258,7 +259,7 @@ public class WeaponsHandler : MonoBehaviour
                     if(this.photonView.IsMine)
                     {
                         this.photonView.RPC("SetLayer", RpcTarget.All, new object[]{2});
-                        this.photonView.RPC("RpcKill", RpcTarget.AllViaServer);
+                        this.photonView.RPC("RpcKill", RpcTarget.AllViaServer, this.health <= 0 ? this.Owner : null);
                         m_Anim.SetBool("Death", true);
                         StartCoroutine(RespawnPlayer());
                     }
@@ -633,19 +634,19 @@ public class WeaponsHandler : MonoBehaviour
     }
 
     [PunRPC]
-    public void RpcKill()
+    public void RpcKill(Player killer)
     {
         if(photonView.IsMine)
         {
             if(!AsteroidsGameManager.gameEnd)
             {
-                if(this.transform.position.y > -7)
+                if(this.transform.position.y > -7 && killer != null)
                 {
-                    this.Owner.AddScore(1);
+                    killer.AddScore(1);
                 }
             }
         }
-        else
+        else if(killer == PhotonNetwork.LocalPlayer)
         {
             SavesManager.gotXp += 10;
         }

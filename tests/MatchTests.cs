@@ -76,23 +76,27 @@ public class MatchTests : GameTest {
 		Assert.Equal("11/320", Text("Text Ammo"));
 		Press("Reload");
 		Engine.Run(1.5f);
-		Assert.Equal("12/308", Text("Text Ammo"));
+		Assert.Equal("12/319", Text("Text Ammo"));
 		WeaponsHandler weapons = Find<WeaponsHandler>();
 		weapons.slotsAmmo[2] += 20;
 		Engine.Step();
-		Assert.Equal("12/328", Text("Text Ammo"));
+		Assert.Equal("12/339", Text("Text Ammo"));
 		weapons.ChangeWeapon(5);
 		Assert.Equal(" ", Text("Text Ammo"));
 	}
 
 	[Fact]
-	public void AnEmptyClipReloadsWhatIsLeftOfASmallReserve() {
+	public void AReloadKeepsTheClipAndTakesWhatIsLeftOfASmallReserve() {
 		Engine.Run(1f);
 		WeaponsHandler weapons = Find<WeaponsHandler>();
 		weapons.slotsAmmo[1] = 4;
 		weapons.weaponsObj[1].GetComponent<Gun>().clipAmmo = 0;
 		Engine.Run(1.6f);
 		Assert.Equal("4/0", Text("Text Ammo"));
+		weapons.slotsAmmo[1] = 3;
+		Press("Reload");
+		Engine.Run(1.6f);
+		Assert.Equal("7/0", Text("Text Ammo"));
 	}
 
 	[Fact]

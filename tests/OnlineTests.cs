@@ -31,23 +31,28 @@ public class OnlineTests : GameTest {
 		Assert.Equal(new[] { 0f, 100f }, new[] { mine.health, copy.health });
 		Engine.Step();
 		Assert.Equal(1, rival.GetScore());
-		Assert.Equal(10f, SavesManager.gotXp);
+		Assert.Equal(0f, SavesManager.gotXp);
 		Assert.Equal(2, copy.gameObject.layer);
 		Assert.NotNull(Go("Ammo_Auto(Clone)"));
 	}
 
 	[Fact]
-	public void NoScoreForAKillAfterTheGameEndsOrForAFall() {
+	public void NoScoreForAnExplosionAKillAfterTheGameEndsOrAFall() {
 		Spawn();
+		mine.SendMessage("OnTriggerEnter", Tagged("ExplosionTag"));
+		Engine.Run(6f);
 		mine.photonView.RPC("RpcDamage", RpcTarget.All, 50f, rival);
+		mine.SendMessage("OnTriggerEnter", Tagged("ExplosionTag"));
+		Engine.Step();
+		Assert.Equal(0, rival.GetScore());
 		AsteroidsGameManager.gameEnd = true;
-		mine.photonView.RPC("RpcKill", RpcTarget.AllViaServer);
+		mine.photonView.RPC("RpcKill", RpcTarget.AllViaServer, rival);
 		AsteroidsGameManager.gameEnd = false;
 		mine.transform.position = new Vector3(0f, -8f, 0f);
-		mine.photonView.RPC("RpcKill", RpcTarget.AllViaServer);
+		mine.photonView.RPC("RpcKill", RpcTarget.AllViaServer, rival);
 		Assert.Equal(0, rival.GetScore());
 		mine.transform.position = Vector3.zero;
-		mine.photonView.RPC("RpcKill", RpcTarget.AllViaServer);
+		mine.photonView.RPC("RpcKill", RpcTarget.AllViaServer, rival);
 		Assert.Equal(1, rival.GetScore());
 	}
 
@@ -78,7 +83,9 @@ public class OnlineTests : GameTest {
 		Assert.Equal(PhotonNetwork.Time, PhotonNetwork.CurrentRoom.CustomProperties["StartTime"]);
 		Engine.Run(1.5f, 0.5f);
 		Assert.Equal("1:58", Text("Text Timer"));
-		Scenes.RemoteCopy("Player SOLDIER", rival, 9001, Vector3.zero).GetComponent<PhotonView>().RPC("RpcKill", RpcTarget.AllViaServer);
+		PhotonView rivalView = Scenes.RemoteCopy("Player SOLDIER", rival, 9001, Vector3.zero).GetComponent<PhotonView>();
+		rivalView.RPC("RpcKill", RpcTarget.AllViaServer, new Player());
+		rivalView.RPC("RpcKill", RpcTarget.AllViaServer, PhotonNetwork.LocalPlayer);
 		while (!AsteroidsGameManager.gameEnd) Engine.Step(0.5f);
 		Engine.Run(1f);
 		Assert.Equal(Scenes.Menu, Engine.sceneName);

@@ -9,8 +9,8 @@ namespace ProGrids
 		Y = 2,
 		Z = 4,
 		NegX = 8,
-		NegY = 22,
-		NegZ = 50
+		NegY = 16,
+		NegZ = 32
 	}
 
 	public enum SnapUnit
