@@ -119,7 +119,7 @@ public class Gun : MonoBehaviour {
 	}
 
 	public void FireGun() {
-		if ((timer >= fireRate)) {
+		if (timer >= fireRate) {
 			// gunType 0 never fires; melee weapons also need clipAmmo above zero, even though they
 			// never spend it.
 			if (gunType > 0 && !isReloading && clipAmmo > 0) {
@@ -161,9 +161,8 @@ public class Gun : MonoBehaviour {
 						LaunchProjectile();
 					}
 				} else {
-					Ray ray = Camera.main.ViewportPointToRay(Vector3.one * 0.5f);
 					recoilOffset = new Vector3(Random.Range(-recoil, recoil), Random.Range(-recoil, recoil), 0);
-					ray = Camera.main.ViewportPointToRay(Vector3.one * 0.5f + recoilOffset);
+					Ray ray = Camera.main.ViewportPointToRay(Vector3.one * 0.5f + recoilOffset);
 					// The shooter's own layers are inverted out of the mask, so the ray only hits
 					// other layers.
 					int chosenLayer = LayerMask.GetMask(
@@ -310,7 +309,7 @@ public class Gun : MonoBehaviour {
 
 	void Visualize(Vector3 vo, Vector3 finalPos) {
 		for (int i = 0; i < lineSegment; i++) {
-			Vector3 pos = CalculatePosInTime(vo, (((float)i / (float)lineSegment) * flightTime));
+			Vector3 pos = CalculatePosInTime(vo, (((float)i / lineSegment) * flightTime));
 			lineRenderer.SetPosition(i, pos);
 		}
 		// The last point is set to finalPos, because the loop stops at (lineSegment-1)/lineSegment
@@ -344,9 +343,6 @@ public class Gun : MonoBehaviour {
 	}
 
 	Vector3 CalculatePosInTime(Vector3 vo, float time) {
-		Vector3 Vxz = vo;
-		Vxz.y = 0f;
-		
 		Vector3 result = aimOffset.position + vo * time;
 		// Height follows y0 + vy*t - g*t²/2, which is the inverse of CalculateVelocty.
 		float sY = (-0.5f * Mathf.Abs(Physics.gravity.y) * (time * time)) + (vo.y * time) + aimOffset.position.y;
