@@ -8,7 +8,7 @@ using System.Collections;
 [RequireComponent(typeof(AudioSource))]
 public class Gun : MonoBehaviour {
 
-	[HeaderAttribute("Stats")]
+	[Header("Stats")]
 	public string gunName = string.Empty;
 	public int gunType = 1; //0 is never
 	[Range(0.1f,1.5f)]
@@ -36,7 +36,7 @@ public class Gun : MonoBehaviour {
 	public Sprite gunSprite;
 	//EFFECTS
 	float timer  = -0.3f;
-	[HeaderAttribute("Effects")]
+	[Header("Effects")]
 	public ParticleSystem muzzleParticle;
 	[HideInInspector]
 	public AudioSource gunFireSource;
@@ -54,7 +54,7 @@ public class Gun : MonoBehaviour {
 	public Transform leftIkTrans;
 	public Transform rightIkTrans;
 	public PlayerCamera playerCam;
-	[HeaderAttribute("Throwable")]
+	[Header("Throwable")]
 	public LineRenderer lineRenderer;
 	public LayerMask layer;
 	public Transform aimOffset;

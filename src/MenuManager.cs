@@ -27,7 +27,7 @@ public class MenuManager : MonoBehaviour {
 
 	public Animator camAnim;
 
-	[HeaderAttribute("SETTINGS")]
+	[Header("SETTINGS")]
 	public Text txtPlayerName;
 	public Text txtLevel;
 	
