@@ -58,7 +58,7 @@ public class WeaponsHandler : MonoBehaviour
     [HideInInspector]
     public PhotonView photonView;
     public LayerMask respawnCheckLayers;
-    string dropWeaponName = "Ammo_Auto";
+    string dropAmmoName = "Ammo_Auto";
 
     void Awake()
     {
@@ -74,11 +74,11 @@ public class WeaponsHandler : MonoBehaviour
         this.selectedWeapon = SavesManager.gunPrimSel;
         ChangeWeapon(this.selectedWeapon);
         if(SavesManager.gunPrimSel == 3){
-            this.dropWeaponName = "Ammo_Shotgun";
+            this.dropAmmoName = "Ammo_Shotgun";
         }else if(SavesManager.gunPrimSel == 4 || SavesManager.gunPrimSel == 6){
-            this.dropWeaponName = "Ammo_Sniper";
+            this.dropAmmoName = "Ammo_Sniper";
         }else{
-            this.dropWeaponName = "Ammo_Auto";
+            this.dropAmmoName = "Ammo_Auto";
         }
 
         if(photonView != null)
@@ -651,7 +651,7 @@ public class WeaponsHandler : MonoBehaviour
             SavesManager.gotXp += 10;
         }
 
-        GameObject ammoDropObj = ObjectPooler.SharedInstance.GetPooledObject(this.dropWeaponName + "(Clone)"); //Object Pool
+        GameObject ammoDropObj = ObjectPooler.SharedInstance.GetPooledObject(this.dropAmmoName + "(Clone)"); //Object Pool
             if(ammoDropObj != null)
             {
                 ammoDropObj.transform.position = this.transform.position;
